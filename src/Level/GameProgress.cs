@@ -297,6 +297,7 @@ public class GameProgress : MonoBehaviour
                 if (!exists)
                 {
                     Debug.LogWarning("PROGRESS LOAD: Read inexistent coin id: " + readId);
+                    reader.ReadBoolean();
                 }
             }
 
@@ -322,6 +323,7 @@ public class GameProgress : MonoBehaviour
                 if (!exists)
                 {
                     Debug.LogWarning("PROGRESS LOAD: Read inexistent chest id: " + readId);
+                    reader.ReadBoolean();
                 }
             }
 
@@ -347,6 +349,7 @@ public class GameProgress : MonoBehaviour
                 if (!exists)
                 {
                     Debug.LogWarning("PROGRESS LOAD: Read inexistent pot id: " + readId);
+                    reader.ReadBoolean();
                 }
             }
 
@@ -372,6 +375,7 @@ public class GameProgress : MonoBehaviour
                 if (!exists)
                 {
                     Debug.LogWarning("PROGRESS LOAD: Read inexistent destructible id: " + readId);
+                    reader.ReadBoolean();
                 }
             }
 
@@ -397,6 +401,7 @@ public class GameProgress : MonoBehaviour
                 if (!exists)
                 {
                     Debug.LogWarning("PROGRESS LOAD: Read inexistent pressure plate id: " + readId);
+                    reader.ReadBoolean();
                 }
             }
 
@@ -422,6 +427,7 @@ public class GameProgress : MonoBehaviour
                 if (!exists)
                 {
                     Debug.LogWarning("PROGRESS LOAD: Read inexistent level screen id: " + readId);
+                    reader.ReadBoolean();
                 }
             }
 

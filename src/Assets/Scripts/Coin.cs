@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class Coin : Collectible
+{
+	public int coinId = -1;
+
+	private void Start()
+	{
+		GameProgress.Instance.RegisterCoin(this);
+	}
+
+	public override void DoCollect(Player player, bool save)
+	{
+		base.DoCollect(player, save);
+		player.CollectCoin(this, save);
+	}
+
+	public void Save(System.IO.BinaryWriter writer)
+	{
+		writer.Write(coinId);
+		writer.Write(collected);
+	}
+
+	public void Load(System.IO.BinaryReader reader)
+	{
+		collected = reader.ReadBoolean();
+		if (collected)
+		{
+			ShowCollectedOnLoad();
+			GameProgress.Instance.CollectCoin(this, false);
+		}
+	}
+}
