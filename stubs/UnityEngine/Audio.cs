@@ -14,7 +14,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1;
+		float level = 1;
 		public float time;
 		public bool loop;
 		public bool playOnAwake = true;
@@ -23,6 +23,8 @@ namespace UnityEngine
 		public AudioClip lastOneShot;
 
 		public bool isPlaying { get; private set; }
+
+		public float volume { get => level; set => level = Mathf.Clamp01(value); }
 
 		public void Play()
 		{

@@ -89,6 +89,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			Time.now = Time.realNow = fixedTime = 0;
 			Time.timeScale = 1;
+			Screen.SetResolution(1920, 1080, true);
 			Input.Reset();
 			PlayerPrefs.DeleteAll();
 		}
