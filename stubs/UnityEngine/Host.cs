@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal IEnumerator routine;
 		internal object wait;
 		internal double until;
+		internal int frame;
 		internal bool done;
 	}
 
@@ -38,12 +39,14 @@ namespace UnityEngine
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 		static double fixedTime;
+		static int frameCount;
 
 		public static GameObject Find(string name) => objects.FirstOrDefault(o => o.name == name);
 
 		// Runs one frame of dt unscaled seconds.
 		public static void Frame(float dt = 1f / 60)
 		{
+			frameCount++;
 			Input.Advance();
 			foreach (MonoBehaviour b in Live().Where(b => !b.started))
 			{
@@ -196,7 +199,7 @@ namespace UnityEngine
 				case Coroutine inner: return inner.done;
 				case WaitForSeconds _: return Time.now >= c.until;
 				case WaitForSecondsRealtime _: return Time.realNow >= c.until;
-				default: return true;
+				default: return frameCount > c.frame;
 			}
 		}
 
@@ -207,6 +210,7 @@ namespace UnityEngine
 				c.done = true;
 				return;
 			}
+			c.frame = frameCount;
 			c.wait = c.routine.Current is IEnumerator nested ? Run(c.owner, nested) : c.routine.Current;
 			if (c.wait is WaitForSeconds seconds)
 				c.until = Time.now + seconds.seconds;
