@@ -276,7 +276,7 @@ public class GameProgress : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/progress.dat"))
         {
             FileStream io = File.OpenRead(Application.persistentDataPath + "/progress.dat");
-            BinaryReader reader = new BinaryReader(io);
+            using BinaryReader reader = new BinaryReader(io);
 
             int count = reader.ReadInt32();
             bool exists = false;
