@@ -160,6 +160,7 @@ public static class GameScene
 		scorpionPath.endPos = new Vector3(40, 0, 0);
 		scorpionPath.pathTime = 2;
 		scorpionPath.flip = true;
+		scorpionPath.startTowardsEnd = true;
 
 		GameObject rail = Make("PlatformRail", level0.gameObject, -60, 0, typeof(SpriteRenderer));
 		rail.GetComponent<SpriteRenderer>().size = new Vector2(8, 48);
