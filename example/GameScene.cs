@@ -133,8 +133,8 @@ public static class GameScene
 
 		LevelScreen level0 = Level("Level0", 0, game, gui, new[] { MusicManager.MusicTag.Normal, MusicManager.MusicTag.Scorpions });
 		LevelScreen level1 = Level("Level1", 1, game, gui, new[] { MusicManager.MusicTag.Arrows, MusicManager.MusicTag.Platforms });
-		Body("Floor", game, 120, -76, 480, 8, false);
 
+		Body("Floor", level0.gameObject, 120, -76, 480, 8, false);
 		Collect<Coin>("Coin", level0, -40).coinId = 0;
 		Chest chest = Collect<Chest>("Chest", level0, 0);
 		chest.chestId = 0;
@@ -145,8 +145,7 @@ public static class GameScene
 		Collect<Gem>("Gem", level0, 40);
 		Collect<Bullets>("BulletRefill", level0, 60).myLevel = level0;
 		CollectTrigger collectTrigger = Body("CollectTrigger", level0.gameObject, 80, -40, 8, 8, true, typeof(CollectTrigger)).GetComponent<CollectTrigger>();
-		collectTrigger.collectible = Collect<Pot>("HiddenPot", level0, 80);
-		((Pot)collectTrigger.collectible).potId = 1;
+		collectTrigger.collectible = chest;
 
 		GameObject scorpionObject = Body("Scorpion", Make("ScorpionPath", level0.gameObject, -20, 40), 0, 0, 12, 8, true, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(Scorpion), typeof(Moving));
 		scorpionObject.tag = "Enemy";

@@ -144,15 +144,15 @@ public class PlayerTests : World
 	[Fact]
 	public void CollectTriggerCollectsSilentlyAndCounts()
 	{
-		Get<Pot>("HiddenPot").holdsCoin = true;
 		StartGame();
 		Touch("Player", "CollectTrigger");
-		Assert.Equal("1/3", Text("CoinsCounter"));
-		Assert.Equal(0, Get<AudioSource>("HiddenPot").volume);
-		Assert.True(Get<Pot>("HiddenPot").collected && Get<Animator>("HiddenPot").GetBool("CollectedOnLoad"));
-		Assert.False(Get<Collider2D>("HiddenPot").enabled);
+		Assert.Equal("1/1", Text("GemsCounter"));
+		Assert.Equal(0, Get<AudioSource>("Chest").volume);
+		Assert.True(Get<Chest>("Chest").collected && Get<Animator>("Chest").GetBool("CollectedOnLoad"));
+		Assert.False(Get<Collider2D>("Chest").enabled);
 		Touch("Player", "CollectTrigger");
-		Assert.Equal("1/3", Text("CoinsCounter"));
+		Touch("Player", "Chest");
+		Assert.Equal("1/1", Text("GemsCounter"));
 	}
 
 	[Fact]
