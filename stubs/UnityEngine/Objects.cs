@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		internal Object Copy() => (Object)MemberwiseClone();
 
-		public static GameObject Instantiate(GameObject original) => Host.Clone(original, null, null);
-
 		public static GameObject Instantiate(GameObject original, Transform parent) => Host.Clone(original, parent, null);
 
 		public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Host.Clone(original, null, position);

@@ -26,8 +26,6 @@ namespace UnityEngine
 
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0;
 
-		public static bool GetButton(string buttonName) => current.Contains(buttonName);
-
 		public static bool GetButtonDown(string buttonName) => current.Contains(buttonName) && !previous.Contains(buttonName);
 
 		public static bool GetButtonUp(string buttonName) => !current.Contains(buttonName) && previous.Contains(buttonName);

@@ -42,7 +42,6 @@ public class PlayerControl : MonoBehaviour
 		if (Input.GetButtonDown("Jump") && ground != null)
 		{
 			body.velocity = new Vector2(body.velocity.x, jumpSpeed);
-			anim.SetTrigger("Jump");
 		}
 
 		if (Input.GetButtonDown("Fire1") && GameProgress.Instance.Bullets > 0)
