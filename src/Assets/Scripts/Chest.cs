@@ -16,7 +16,7 @@ public class Chest : Collectible
 		Count(save);
 	}
 
-	protected void Count(bool save)
+	protected override void Count(bool save)
 	{
 		GameProgress.Instance.CollectChest(this, save);
 		if (holdsGem)
@@ -33,15 +33,5 @@ public class Chest : Collectible
 	{
 		writer.Write(chestId);
 		writer.Write(collected);
-	}
-
-	public void Load(System.IO.BinaryReader reader)
-	{
-		collected = reader.ReadBoolean();
-		if (collected)
-		{
-			ShowCollectedOnLoad();
-			Count(false);
-		}
 	}
 }

@@ -15,19 +15,14 @@ public class Coin : Collectible
 		player.CollectCoin(this, save);
 	}
 
+	protected override void Count(bool save)
+	{
+		GameProgress.Instance.CollectCoin(this, save);
+	}
+
 	public void Save(System.IO.BinaryWriter writer)
 	{
 		writer.Write(coinId);
 		writer.Write(collected);
-	}
-
-	public void Load(System.IO.BinaryReader reader)
-	{
-		collected = reader.ReadBoolean();
-		if (collected)
-		{
-			ShowCollectedOnLoad();
-			GameProgress.Instance.CollectCoin(this, false);
-		}
 	}
 }

@@ -20,9 +20,18 @@ public abstract class Collectible : MonoBehaviour
 		GetComponent<AudioSource>().Play();
 	}
 
-	protected void ShowCollectedOnLoad()
+	protected virtual void Count(bool save)
 	{
-		GetComponent<Animator>().SetBool("CollectedOnLoad", true);
-		GetComponent<Collider2D>().enabled = false;
+	}
+
+	public void Load(System.IO.BinaryReader reader)
+	{
+		collected = reader.ReadBoolean();
+		if (collected)
+		{
+			GetComponent<Animator>().SetBool("CollectedOnLoad", true);
+			GetComponent<Collider2D>().enabled = false;
+			Count(false);
+		}
 	}
 }

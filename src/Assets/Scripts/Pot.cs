@@ -16,7 +16,7 @@ public class Pot : Collectible
 		Count(save);
 	}
 
-	protected void Count(bool save)
+	protected override void Count(bool save)
 	{
 		GameProgress.Instance.CollectPot(this, save);
 		if (holdsCoin)
@@ -29,15 +29,5 @@ public class Pot : Collectible
 	{
 		writer.Write(potId);
 		writer.Write(collected);
-	}
-
-	public void Load(System.IO.BinaryReader reader)
-	{
-		collected = reader.ReadBoolean();
-		if (collected)
-		{
-			ShowCollectedOnLoad();
-			Count(false);
-		}
 	}
 }
