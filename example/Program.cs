@@ -23,7 +23,9 @@ public static class Program
 			if (words[0] == "touch" || words[0] == "part")
 			{
 				GameObject a = Host.Find(words[1]), b = Host.Find(words[2]);
-				if (words[0] == "touch")
+				if (a == null || b == null)
+					Console.WriteLine("  no object named " + (a == null ? words[1] : words[2]));
+				else if (words[0] == "touch")
 					Host.Touch(a, b);
 				else
 					Host.Part(a, b);
@@ -71,6 +73,12 @@ public static class Program
 			+ " bullets " + GameScene.Find<GUIManager>("GUI").bulletsCounter.text
 			+ " | player " + Host.Find("Player").transform.position
 			+ " camera " + Host.Find("GameCamera").transform.position
+			+ " | scorpion " + Host.Find("Scorpion").transform.position + (GameScene.Find<Collider2D>("Scorpion").enabled ? "" : " dead")
+			+ " wall " + (GameScene.Find<Destructible>("Wall").isBroken ? "broken" : "standing")
+			+ " plate wall " + Host.Find("PlateWall").transform.position
+			+ " platform " + Host.Find("MovingPlatform").transform.position
+			+ " on/off " + (GameScene.Find<Collider2D>("PlatformOnOff").enabled ? "on" : "off")
+			+ " arrow " + Host.Find("Arrow").transform.position
 			+ " | music " + (music == null ? "none" : music.clip.name);
 	}
 }

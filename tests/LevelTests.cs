@@ -94,9 +94,9 @@ public class LevelTests : World
 		Touch("Arrow", "Player");
 		Assert.True(Get<Player>("Player").isDying);
 		Assert.False(Get<Collider2D>("Arrow").enabled || Get<SpriteRenderer>("Arrow").enabled);
-		Assert.Equal(1, Count("ArrowHit"));
+		Assert.Equal(1, Count("ArrowHit(Clone)"));
 		Frames(85);
-		Assert.Equal(0, Count("ArrowHit"));
+		Assert.Equal(0, Count("ArrowHit(Clone)"));
 		Assert.True(arrow.transform.localPosition.x > -4 && !arrow.isMoving && !Get<Collider2D>("Arrow").enabled);
 		Frames(30);
 		Assert.True(arrow.isMoving && !arrow.hit && Get<Collider2D>("Arrow").enabled);
@@ -138,9 +138,9 @@ public class LevelTests : World
 		Assert.True(File.Exists(DataFile("progress.dat")));
 		Assert.False(bullet.GetComponent<Renderer>().enabled || bullet.GetComponent<Collider2D>().enabled);
 		Assert.Equal(Vector2.zero, bullet.GetComponent<Rigidbody2D>().velocity);
-		Assert.Equal(1, Count("Impact"));
+		Assert.Equal(1, Count("Impact(Clone)"));
 		Frames(20);
-		Assert.Equal(0, Count("Impact"));
+		Assert.Equal(0, Count("Impact(Clone)"));
 		Assert.Single(Object.FindObjectsOfType<Bullet>());
 		Frames(10);
 		Assert.Empty(Object.FindObjectsOfType<Bullet>());

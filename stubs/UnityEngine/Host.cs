@@ -48,12 +48,7 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Input.Advance();
-			foreach (MonoBehaviour b in Live().Where(b => !b.started))
-			{
-				b.started = true;
-				if (Call(b, "Start") is IEnumerator routine)
-					b.StartCoroutine(routine);
-			}
+			StartNew();
 			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.now += Time.deltaTime;
@@ -82,6 +77,17 @@ namespace UnityEngine
 				source.Advance(dt);
 		}
 
+		// Start runs before a behaviour's first frame and before its first contact.
+		static void StartNew()
+		{
+			foreach (MonoBehaviour b in Live().Where(b => !b.started))
+			{
+				b.started = true;
+				if (Call(b, "Start") is IEnumerator routine)
+					b.StartCoroutine(routine);
+			}
+		}
+
 		// Clears the whole world, between tests.
 		public static void Clear()
 		{
@@ -100,6 +106,7 @@ namespace UnityEngine
 		// The physics engine's part: two colliders meet.
 		public static void Touch(GameObject a, GameObject b)
 		{
+			StartNew();
 			Collider2D ca = a.GetComponent<Collider2D>(), cb = b.GetComponent<Collider2D>();
 			if (!ca.enabled || !cb.enabled || !a.activeInHierarchy || !b.activeInHierarchy)
 				return;
@@ -222,6 +229,7 @@ namespace UnityEngine
 		{
 			Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(original, copies);
+			copy.name = original.name + "(Clone)";
 			foreach (Component c in copies.Values.OfType<Component>())
 				for (Type t = c.GetType(); t != typeof(Object); t = t.BaseType)
 					foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
