@@ -39,6 +39,18 @@ public class MusicTests : World
 	}
 
 	[Fact]
+	public void AScreenWithNoTagsPlaysNormalAndVariation()
+	{
+		Get<LevelScreen>("Level0").musicTags = new MusicManager.MusicTag[0];
+		StartGame();
+		string song = Playing().Substring(0, 5);
+		Frames(230);
+		Assert.Equal(song + "Normal", Playing());
+		Frames(240);
+		Assert.Equal(song + "Variation", Playing());
+	}
+
+	[Fact]
 	public void SongEndsFadingOutRestsThenTheNextSongStarts()
 	{
 		StartGame();

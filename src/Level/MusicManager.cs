@@ -176,7 +176,7 @@ public class MusicManager : MonoBehaviour {
                     //                      ^---------|
                     currentRepeats = 1;
                     oldTag = currentTag;
-                    currentTag = currentTags[Random.Range(0, currentTags.Length)];
+                    currentTag = currentTags.Length > 0 ? currentTags[Random.Range(0, currentTags.Length)] : MusicTag.Normal;
                     if (oldTag == MusicTag.Start)
                     {
                         currentTag = MusicTag.Normal;
