@@ -110,7 +110,7 @@ public class Moving : Respawnable
 			}
 
 			// Move rail
-			previousPos = (Vector2)Integerize(transform.position);
+			previousPos = Integerize(transform.position);
 
 			// Move object
 			transform.Translate(Integerize((beginPos + (endPos - beginPos) * (currentTime / pathTime))) - transform.position);

@@ -30,7 +30,7 @@ public class Arrow : MonoBehaviour {
 			//Hide the bullet
 			gameObject.GetComponent<SpriteRenderer> ().enabled = false;
 			//Show the hit effect
-			GameObject effectObj = Instantiate (hitEffect, transform.TransformPoint (hitEffectOffset), Quaternion.identity) as GameObject;
+			GameObject effectObj = Instantiate (hitEffect, transform.TransformPoint (hitEffectOffset), Quaternion.identity);
 			//Destroy the effect after its life time is over
 			Destroy (effectObj, hitEffectLife);
 			//Play sound
